@@ -38,6 +38,10 @@ namespace AppServer
             {
                 return "{" + string.Join(", ", items.Select(Show)) + "}";
             }
+            if (value is string)
+            {
+                return "'" + value + "'";
+            }
             return value == null ? "null" : value.ToString();
         }
 
@@ -50,7 +54,7 @@ namespace AppServer
         // answer text.
         private string Call(string operation, params object[] values)
         {
-            string line = operation + " " + string.Join(" ", values.Select(Show));
+            string line = string.Join(" ", new[] { operation }.Concat(values.Select(Show)));
             Console.WriteLine(line);
             if (user == null)
             {
@@ -62,8 +66,8 @@ namespace AppServer
         public int ProgramLogin(object[] pDataIN, out object[] pDataOUT, out string pStError)
         {
             Console.WriteLine("ProgramLogin " + Show(pDataIN));
-            string login = Show(First(pDataIN));
-            if (First(pDataIN) == null || login == "")
+            string login = Convert.ToString(First(pDataIN));
+            if (login == "")
             {
                 pDataOUT = new object[0];
                 pStError = "Usuario requerido";
@@ -116,7 +120,7 @@ namespace AppServer
 
         public int Generic(object[] pDataIN, out object[] pDataOUT)
         {
-            pDataOUT = new object[] { Call("Generic", pDataIN) };
+            pDataOUT = new object[] { Call("Generic", (object)pDataIN) };
             return pDataIN.Length;
         }
 
@@ -138,20 +142,20 @@ namespace AppServer
 
         public int GenerarRMT(object[] pDataIN)
         {
-            Call("GenerarRMT", pDataIN);
+            Call("GenerarRMT", (object)pDataIN);
             return pDataIN.Length;
         }
 
         public void AsignaEmpresa(object[] pDataIN)
         {
-            Call("AsignaEmpresa", pDataIN);
-            company = Show(First(pDataIN));
+            Call("AsignaEmpresa", (object)pDataIN);
+            company = Convert.ToString(First(pDataIN));
         }
 
         public int EjecutarSQL(object[] pDataIN, out object[] pDataOUT, out string pStError)
         {
-            string text = Call("EjecutarSQL", pDataIN);
-            if (First(pDataIN) == null || Show(First(pDataIN)) == "")
+            string text = Call("EjecutarSQL", (object)pDataIN);
+            if (Convert.ToString(First(pDataIN)) == "")
             {
                 pDataOUT = new object[0];
                 pStError = "Sentencia vacia";
