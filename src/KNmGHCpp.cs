@@ -16,8 +16,8 @@ namespace KNmGHCppBD
     public class KNmGHCpp : IAppServerBridge, Midas.IAppServer, IDisposable
     {
         /// <summary>
-        /// This is replaced on every Set_Appserver call, and the previous channel is not closed
-        /// here.
+        /// This is replaced on every Set_Appserver call, and the previous channel is aborted
+        /// there.
         /// </summary>
         private IKNmGHCppWCF com;
         /// <summary>
@@ -530,7 +530,11 @@ namespace KNmGHCppBD
             g_valueA = valueA;
             g_valueB = valueB;
             // Every call creates a new channel, and the session state on the old channel is not
-            // carried over.
+            // carried over. The old channel, often faulted, is aborted so it is released.
+            if (com != null)
+            {
+                ((IClientChannel)com).Abort();
+            }
             com = new KactusDiscovery.ServiceWrapper<IKNmGHCppWCF>(valueA, valueB).Channel;
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
 using Xunit;
@@ -130,11 +131,13 @@ namespace KNmGHCppBD.Tests
         public void LostConnection_ReconnectsWhereTheCodeSaysSo()
         {
             Login("ana");
+            IClientChannel lost = (IClientChannel)typeof(KNmGHCpp).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(server);
             Reopen();
             object parameters = 5;
             object ownerData = "o";
             int recsOut;
             Assert.Equal("ana  AS_GetRecords 'P' 1 0 '' {5} 'o'", server.AS_GetRecords("P", 1, out recsOut, 0, "", ref parameters, ref ownerData));
+            Assert.Equal(CommunicationState.Closed, lost.State);
             Reopen();
             Assert.Equal(0, server.EjecutarSQL(new object[] { "select 1" }, out dataOut, out error));
             Assert.Equal(new object[] { "ana  EjecutarSQL {'select 1'}" }, dataOut);
