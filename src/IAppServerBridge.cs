@@ -12,7 +12,7 @@ namespace KNmGHCppBD
     public interface IAppServerBridge
     {
         // Procedimientos que necesita Delphi
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string serverAddress, string serviceName);
 
         // Login principal
         int ProgramLogin(

@@ -27,8 +27,8 @@ namespace KNmGHCppBD
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_serverAddress;
+        private string g_serviceName;
 
         /// <summary>
         /// This text is shown to the user when a timeout or communication failure is not retried.
@@ -518,24 +518,24 @@ namespace KNmGHCppBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_serverAddress, g_serviceName);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new COMException(g_Txterror);
             }
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string serverAddress, string serviceName)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_serverAddress = serverAddress;
+            g_serviceName = serviceName;
             // Every call creates a new channel, and the session state on the old channel is not
             // carried over. The old channel, often faulted, is aborted so it is released.
             if (com != null)
             {
                 ((IClientChannel)com).Abort();
             }
-            com = new KactusDiscovery.ServiceWrapper<IKNmGHCppWCF>(valueA, valueB).Channel;
+            com = new KactusDiscovery.ServiceWrapper<IKNmGHCppWCF>(serverAddress, serviceName).Channel;
         }
 
         public void Dispose()

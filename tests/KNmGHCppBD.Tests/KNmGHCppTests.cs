@@ -12,7 +12,7 @@ namespace KNmGHCppBD.Tests
     // KNmGHCpp as a client program does.
     public class KNmGHCppTests : IDisposable
     {
-        private readonly string valueA;
+        private readonly string serverAddress;
         private ServiceHost host;
         private readonly KNmGHCpp server = new KNmGHCpp();
         private object dataOut;
@@ -22,7 +22,7 @@ namespace KNmGHCppBD.Tests
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
-            valueA = "localhost:" + ((IPEndPoint)listener.LocalEndpoint).Port;
+            serverAddress = "localhost:" + ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             Reopen();
         }
@@ -33,12 +33,12 @@ namespace KNmGHCppBD.Tests
             {
                 host.Close();
             }
-            host = AppServer.AppServer.Open("net.tcp://" + valueA + "/KNmGHCpp");
+            host = AppServer.AppServer.Open("net.tcp://" + serverAddress + "/KNmGHCpp");
         }
 
         private int Login(string user)
         {
-            server.Set_Appserver(valueA, "KNmGHCpp");
+            server.Set_Appserver(serverAddress, "KNmGHCpp");
             return server.ProgramLogin(new object[] { user }, out dataOut, out error);
         }
 
@@ -120,7 +120,7 @@ namespace KNmGHCppBD.Tests
         [Fact]
         public void Errors_ComeBackAsCOMExceptions()
         {
-            server.Set_Appserver(valueA, "KNmGHCpp");
+            server.Set_Appserver(serverAddress, "KNmGHCpp");
             Assert.Equal("Sesion no iniciada", Assert.Throws<COMException>(() => server.AS_GetProviderNames()).Message);
             Login("ana");
             COMException ex = Assert.Throws<COMException>(() => server.BuscarPathProgramaArreglo("P01", "", "", "", out dataOut));
